@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Shared.ViewModel
+{
+    public abstract class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler? PropertyChanged;
+    }
+}
