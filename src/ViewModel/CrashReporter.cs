@@ -71,7 +71,15 @@ namespace CrashReporter.ViewModel
                         string comment = Path.ChangeExtension(dump, ".txt");
                         if (!File.Exists(comment))
                         {
-                            File.WriteAllText(comment, Comment);
+                            // A comment that can't be written (a read-only folder, say) is left
+                            // out, and the dump is still sent alone.
+                            try
+                            {
+                                File.WriteAllText(comment, Comment);
+                            }
+                            catch
+                            {
+                            }
                         }
 
                         // The dump and its comment are deleted only on a success status, so failed
