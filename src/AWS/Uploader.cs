@@ -33,9 +33,9 @@ namespace CrashReporter.AWS
                     string filename = Path.GetFileName(path);
                     JObject uploadData = GetUploadInfo(gameName, filename);
                     // The response must hold "url" and "fields", or this throws.
-                    string? url = uploadData["url"]!.ToString();
+                    string url = uploadData["url"]!.ToString();
                     JObject? data = uploadData["fields"]!.ToObject<JObject>();
-                    sent = SendStream(stream, Path.GetFileName(filename), url, data);
+                    sent = SendStream(stream, filename, url, data);
                 }
                 onCompletion?.Invoke(sent);
             });
@@ -44,7 +44,7 @@ namespace CrashReporter.AWS
         private JObject GetUploadInfo(string gameName, string fileName)
         {
             UploadQuery query = new UploadQuery(gameName, fileName);
-            string? json = JsonConvert.SerializeObject(query);
+            string json = JsonConvert.SerializeObject(query);
             // Lower-cases names and values alike, so "Game" becomes "game" and a mixed-case file
             // name changes too.
             json = json.ToLower();
@@ -52,7 +52,7 @@ namespace CrashReporter.AWS
 
             HttpResponseMessage response = m_Client.PostAsync("https://upload.example/dev/crashdump/upload", content).Result;
             // Parsed whatever the status code, so a non-JSON body throws.
-            string? rawContent = response.Content.ReadAsStringAsync().Result;
+            string rawContent = response.Content.ReadAsStringAsync().Result;
             return JObject.Parse(rawContent);
         }
 
